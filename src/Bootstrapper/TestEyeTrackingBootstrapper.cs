@@ -103,7 +103,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Bootstrapper
 
         protected override void OnExit(object sender, EventArgs e)
         {
-            Container.Resolve<TestEyeTrackingViewModel>()?.Deactivate(true);
+            Container.Resolve<TestEyeTrackingViewModel>()?.DeactivateAsync(true);
             Host.RemoveInteractorAgent(_agent);
             _agent?.Dispose();
             base.OnExit(sender, e);

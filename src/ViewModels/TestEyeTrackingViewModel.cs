@@ -1,5 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -51,8 +53,8 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
         /// Size of the eye position view in device-independent units; normalized eye positions are
         /// scaled by these values.
         /// </summary>
-        public int EyePosViewWidth = 200;
-        public int EyePosViewHeight = 80;
+        public int EyePosViewWidth { get; } = 200;
+        public int EyePosViewHeight { get; } = 80;
 
         private TrackedEyes _currentTrackedEye;
 
@@ -377,7 +379,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
         /// Runs whenever the screen deactivates, not just on close, and stops the position stream
         /// and all observer events.
         /// </summary>
-        protected override void OnDeactivate(bool close)
+        protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
             // Taken under the same lock as RefreshEyes so a refresh in progress is not interrupted
             // by disposal.
@@ -391,14 +393,14 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
             _eyeTrackerInfoGenerationObserver.Changed -= EyeTrackerInfoGenerationChanged;
             _eyeTrackingDeviceStatusObserver.Changed -= EyeTrackingDeviceStatusObserver_Changed;
 
-            base.OnDeactivate(close);
+            return base.OnDeactivateAsync(close, cancellationToken);
         }
 
         private void EyeTrackingDeviceStatusObserver_Changed(object sender, EngineStateValue<EyeTrackingDeviceStatus> e)
         {
             // Status events may arrive off the UI thread, so the button's enabled state is
             // refreshed on it.
-            Execute.OnUIThreadAsync(() => NotifyOfPropertyChange(() => CanImproveCalibrationButton));
+            Execute.BeginOnUIThread(() => NotifyOfPropertyChange(() => CanImproveCalibrationButton));
         }
     }
 }

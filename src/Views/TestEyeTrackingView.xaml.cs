@@ -38,6 +38,9 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Views
         public TestEyeTrackingView(IGazeManager gazeManager, IEyeTrackingScreenProvider eyeTrackingScreenProvider )
             : base(eyeTrackingScreenProvider)
         {
+            InitializeComponent();
+            PreviewKeyDown += (sender, e) => ((TestEyeTrackingViewModel) DataContext).KeyDown(e);
+            PreviewKeyUp += (sender, e) => ((TestEyeTrackingViewModel) DataContext).KeyUp(e);
             _lightlyFiltered = gazeManager.SubscribeToLightlyFiltered(OnNewGazeData);
             IsFullScreen = true;
             Loaded += TestEyeTrackingView_Loaded;
