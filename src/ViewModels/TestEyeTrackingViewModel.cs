@@ -36,11 +36,13 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
         private readonly IEyeTrackingDeviceStatusObserver _eyeTrackingDeviceStatusObserver;
         private readonly IEyeTrackerInfoGenerationObserver _eyeTrackerInfoGenerationObserver;
         /// <summary>
-        /// Subscription to eye position data; it also serves as the lock object shared by
-        /// RefreshEyes and OnDeactivate, so it must be assigned before any data can arrive and
-        /// never reassigned.
+        /// Subscription to eye position data; data may arrive before it is assigned.
         /// </summary>
         private readonly IDisposable _eyePositionStream;
+        /// <summary>
+        /// Lock shared by RefreshEyes and OnDeactivate; it exists before any data can arrive.
+        /// </summary>
+        private readonly object _eyePositionStreamLock = new object();
         private string _eyeTrackerGeneration;
         private bool _activationModeOn;
         /// <summary>
@@ -78,7 +80,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
 
             TrackedEyesCollection = new ObservableCollection<TrackedEyes> { TrackedEyes.LeftEye, TrackedEyes.RightEye, TrackedEyes.BothEyes };
             // Eye data may arrive as soon as this subscription is made, so the calculator and lock
-            // target must already be set.
+            // must already be set.
             _eyePositionStream = eyePositionProvider.Subscribe(HandleEyePositionData);
             _currentProfileTrackedEyesObserver.Changed += CurrentProfileTrackedEyesObserverOnChanged;
             _profileNameStateObserver.Changed += ProfileNameStateObserverOnChanged;
@@ -216,9 +218,9 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
 
         private void RefreshEyes()
         {
-            // Locks on the stream object so an update in progress finishes before OnDeactivate
-            // disposes the subscription.
-            lock (_eyePositionStream)
+            // Locks so an update in progress finishes before OnDeactivate disposes the
+            // subscription.
+            lock (_eyePositionStreamLock)
             {
                 EyeSize = _eyesPositioningParametersCalculator.EyeSize;
 
@@ -383,7 +385,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
         {
             // Taken under the same lock as RefreshEyes so a refresh in progress is not interrupted
             // by disposal.
-            lock (_eyePositionStream)
+            lock (_eyePositionStreamLock)
             {
                 _eyePositionStream?.Dispose();
             }

@@ -41,10 +41,10 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Views
             InitializeComponent();
             PreviewKeyDown += (sender, e) => ((TestEyeTrackingViewModel) DataContext).KeyDown(e);
             PreviewKeyUp += (sender, e) => ((TestEyeTrackingViewModel) DataContext).KeyUp(e);
+            _lostGazeInvoker = new ThrottledInvoker();
             _lightlyFiltered = gazeManager.SubscribeToLightlyFiltered(OnNewGazeData);
             IsFullScreen = true;
             Loaded += TestEyeTrackingView_Loaded;
-            _lostGazeInvoker = new ThrottledInvoker();
         }
 
         private void TestEyeTrackingView_Loaded(object sender, RoutedEventArgs e)
@@ -77,6 +77,11 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Views
             Dispatcher.BeginInvoke(
                 (Action)(() => 
                 { 
+                    // Before the window has loaded there is no trace to show.
+                    if (_ellipse == null)
+                    {
+                        return;
+                    }
                     if (!_traceVisible)
                     {
                         TraceFadeIn();
@@ -109,17 +114,18 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Views
         {
             Dispatcher.BeginInvoke((Action)(() => 
             {
-                _fadeOutStoryboard.Begin();
+                _fadeOutStoryboard?.Begin();
                 _traceVisible = false;
             }));
         }
 
         private void TraceFadeIn()
         {
+            // Runs on the UI thread; set at once so samples already queued do not begin it again.
+            _traceVisible = true;
             Dispatcher.BeginInvoke((Action)(() =>
             {
                 _fadeInStoryboard.Begin();
-                _traceVisible = true;
             }));
         }
 
