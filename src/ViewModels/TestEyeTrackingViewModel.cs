@@ -89,7 +89,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
             // Without a valid profile name the empty string is parsed, so the view still gets a
             // profile and lens value.
             var profileName = _profileNameStateObserver.CurrentValue.GetValueOrDefault("");
-            SetPofile(profileName);
+            SetProfile(profileName);
 
             _eyeTrackerGeneration = _eyeTrackerInfoGenerationObserver.GetValueOrDefault("");
 
@@ -151,7 +151,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
                 return;
             }
             this.LogInfo("Current profile name changed to  " + e.Value);
-            SetPofile(e.Value);
+            SetProfile(e.Value);
         }
 
         public ObservableCollection<TrackedEyes> TrackedEyesCollection { get; private set; }
@@ -206,7 +206,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
             _configurationFlowLauncher.LaunchConfigurationFlow(ConfigurationTool.SetupAndValidation);
         }
 
-        private void SetPofile(string profile)
+        private void SetProfile(string profile)
         {
             var calibrationProfile = CalibrationProfileParser.Parse(profile);
             CorrectiveLens = calibrationProfile.CorrectiveLens;
