@@ -27,7 +27,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Controls
         /// <summary>
         /// The header height dependency property.
         /// </summary>
-        public static readonly DependencyProperty HeaderHeightProperty = DependencyProperty.Register("HeaderHeight", typeof(double), typeof(FullscreenPatternBackgroundPage), new PropertyMetadata((double) 0));
+        public static readonly DependencyProperty HeaderHeightProperty = DependencyProperty.Register("HeaderHeight", typeof(double), typeof(FullscreenPatternBackgroundPage), new PropertyMetadata(0.0));
 
         /// <summary>
         /// Gets or sets the opacity of the dotted background. This is a dependency property.
