@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -274,7 +275,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.ViewModels
         /// Normalized points in the order they are shown, starting at the center; a new array is
         /// built on every read.
         /// </summary>
-        public System.Collections.Generic.IEnumerable<Point> CalibrationPoints
+        public IEnumerable<Point> CalibrationPoints
         {
             get
             {

@@ -147,7 +147,7 @@ namespace Tobii.EyeX.Interaction.TestEyeTracking.Views
             Storyboard.SetTargetProperty(animation, new PropertyPath(OpacityProperty));
         }
 
-        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        protected override void OnClosing(CancelEventArgs e)
         {
             _lightlyFiltered?.Dispose();
             _lostGazeInvoker.Dispose();
